@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class BossHealthBar : MonoBehaviour
+{
+    public static float maxHealth;
+    public static float currentHealth;
+    public static GameObject instance;
+    [SerializeField] GameObject linked;
+
+    RectTransform T;
+
+    private void Awake()
+    {
+        instance = gameObject;
+        // Starts hidden until a Boss shows it; instance is set first so it can still be reached
+        // while inactive.
+        gameObject.SetActive(false);
+        T = GetComponent<RectTransform>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // Guards the division below while no boss has set maxHealth.
+        if (maxHealth == 0) {
+            return;
+        }
+        // Full health gives a width of 1000; for example 25 of 100 gives 250.
+        T.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1000 * currentHealth / maxHealth);
+    }
+
+    private void OnEnable()
+    {
+        linked.SetActive(true);
+    }
+
+    private void OnDisable()
+    {
+        linked.SetActive(false);
+    }
+}
