@@ -195,7 +195,7 @@ public class Miner : MonoBehaviour
                 Interactable i = interaction.transform.gameObject.GetComponentInChildren<Interactable>();
                 if (i != null)
                 {
-                    i.Action();
+                    i.Action.Invoke();
                 }
             }
         }
