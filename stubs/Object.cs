@@ -387,9 +387,20 @@ namespace UnityEngine
             }
         }
 
+        static readonly Dictionary<Type, FieldInfo[]> references = new Dictionary<Type, FieldInfo[]>();
+
+        /// <summary>The serialized fields that can hold a reference to remap or a collection to copy.</summary>
+        static FieldInfo[] References(Type type)
+        {
+            if (!references.TryGetValue(type, out var fields))
+                references[type] = fields = Array.FindAll(Serialized(type), f => !f.FieldType.IsPrimitive && !f.FieldType.IsEnum
+                    && f.FieldType != typeof(string) && f.FieldType != typeof(Vector3) && f.FieldType != typeof(Color));
+            return fields;
+        }
+
         public static void Remap(Component c, Dictionary<Object, Object> map)
         {
-            foreach (var f in Serialized(c.GetType()))
+            foreach (var f in References(c.GetType()))
             {
                 object v = f.GetValue(c);
                 if (v == null) continue;

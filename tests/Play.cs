@@ -22,3 +22,33 @@ public abstract class Play
     protected string Data(string file) => File.ReadAllText(Path.Combine(dir, file));
     protected void Save(string file, string text) => File.WriteAllText(Path.Combine(dir, file), text);
 }
+
+/// <summary>A new game of a world type, played until the world has loaded.</summary>
+public abstract class WorldPlay : Play
+{
+    protected string NewGame(Overlord.WorldType type = Overlord.WorldType.Countryside)
+    {
+        Boot();
+        Do("click New " + type, "frames 2");
+        return Load();
+    }
+
+    protected string Continue()
+    {
+        Boot();
+        Do("click Continue", "frames 1");
+        return Load();
+    }
+
+    string Load()
+    {
+        Do("frames 1");
+        for (int i = 0; i < 30 && !Spawner.finishedLoading; i++) Game.Run("frames 10");
+        return Do("frames 1");
+    }
+
+    /// <summary>The cell at a height counted upward from the world's bottom, as the generator counts.</summary>
+    protected static Block Cell(int x, int y, int z) => Spawner.instance.GetBlock(x, y, z);
+
+    protected static Player ThePlayer => Overlord.player;
+}
