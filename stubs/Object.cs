@@ -206,7 +206,7 @@ namespace UnityEngine
             Engine.Created(copy);
             if (parent != null)
             {
-                copy.transform.parent = parent;
+                copy.transform.parent_ = parent;
                 parent.children.Add(copy.transform);
             }
             foreach (Transform child in transform.children) child.gameObject.CloneTree(copy.transform, map);

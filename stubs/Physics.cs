@@ -109,9 +109,11 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
         public float mass = 1;
+        /// <summary>Where the physics last put a rigidbody that has a parent: it moves in world space, not with the parent.</summary>
+        internal Vector3? simulated;
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
-        public void MovePosition(Vector3 p) => transform.position = p;
+        public void MovePosition(Vector3 p) { transform.position = p; simulated = null; }
         public void MoveRotation(Quaternion q) => transform.rotation = q;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
         public void AddForce(Vector3 force, ForceMode mode)
@@ -338,7 +340,8 @@ namespace UnityEngine
                 if (b is Rigidbody rb && !rb.destroyed && !rb.isKinematic && rb.gameObject.activeInHierarchy)
                 {
                     if (rb.useGravity) rb.velocity += Physics.gravity * dt;
-                    if (rb.velocity.sqrMagnitude > 0) rb.transform.position += rb.velocity * dt;
+                    if (rb.transform.parent == null) rb.transform.position += rb.velocity * dt;
+                    else rb.transform.position = (Vector3)(rb.simulated = (rb.simulated ?? rb.transform.position) + rb.velocity * dt);
                 }
             }
             var now = new Dictionary<(Collider, Collider), bool>();

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +19,8 @@ public abstract class Play
         foreach (string command in commands) screen = Game.Run(command);
         return screen;
     }
+
+    protected static T Find<T>() => Engine.Objects.Select(g => g.GetComponent<T>()).First(c => c != null);
 
     protected string Data(string file) => File.ReadAllText(Path.Combine(dir, file));
     protected void Save(string file, string text) => File.WriteAllText(Path.Combine(dir, file), text);
@@ -51,4 +54,35 @@ public abstract class WorldPlay : Play
     protected static Block Cell(int x, int y, int z) => Spawner.instance.GetBlock(x, y, z);
 
     protected static Player ThePlayer => Overlord.player;
+    protected static Transform Eye => Chunk.mainCamera.transform;
+
+    /// <summary>Clears the cells around (25, 25) above a stone floor at height 36 and stands the player on it, facing +z.</summary>
+    protected static void Arena()
+    {
+        for (int x = 20; x <= 30; x++)
+            for (int z = 20; z <= 30; z++)
+            {
+                for (int y = 37; y <= 54; y++)
+                    if (Cell(x, y, z).gameObject.activeSelf) Cell(x, y, z).Mine();
+                Cell(x, 36, z).Place("stone");
+            }
+        Teleport(new Vector3(25, -13.05f, 25));
+        Do("frames 2");
+    }
+
+    protected static void Teleport(Vector3 position)
+    {
+        ThePlayer.transform.position = position;
+        ThePlayer.transform.rotation = Quaternion.identity;
+        ThePlayer.GetComponent<FirstPersonMovement>().Vvelocity = 0;
+    }
+
+    /// <summary>Tilts the view by the given degrees, down positive, as the mouse does.</summary>
+    protected static void Pitch(float degrees) => Do($"axis {-degrees / 2} Mouse Y", "frames 1", "axis 0 Mouse Y");
+
+    protected static void Give(params string[] items)
+    {
+        foreach (string item in items) PlayerInventory.StaticAddItem(item);
+        PlayerInventory.StaticRefresh();
+    }
 }
