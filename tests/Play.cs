@@ -10,7 +10,12 @@ public abstract class Play
 {
     protected readonly string dir = Directory.CreateTempSubdirectory("minegame-test").FullName;
 
-    protected string Boot() => Game.Boot(dir);
+    /// <summary>Quits what an earlier test left running, as a player would, then starts afresh.</summary>
+    protected string Boot()
+    {
+        if (Engine.Running && Engine.ActiveScene >= 0) Game.Run("quit");
+        return Game.Boot(dir);
+    }
 
     /// <summary>Runs the commands and returns the last screen.</summary>
     protected static string Do(params string[] commands)
@@ -21,6 +26,9 @@ public abstract class Play
     }
 
     protected static T Find<T>() => Engine.Objects.Select(g => g.GetComponent<T>()).First(c => c != null);
+
+    /// <summary>Presses and releases a key over one frame; returns the screen.</summary>
+    protected static string Press(string key) => Do("down " + key, "frames 1", "up " + key);
 
     protected string Data(string file) => File.ReadAllText(Path.Combine(dir, file));
     protected void Save(string file, string text) => File.WriteAllText(Path.Combine(dir, file), text);
