@@ -28,17 +28,17 @@ public class TerroristManager : MonoBehaviour//destroys the blocks around a bloc
         Block adj = block.GetAdjacent(new Vector3(0,0,1));
         // Neighbours with a Durable component are never added, so they stop the blast from
         // spreading through them.
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         adj = block.GetAdjacent(new Vector3(0,0,-1));
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         adj = block.GetAdjacent(new Vector3(0,1,0));
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         adj = block.GetAdjacent(new Vector3(0,-1,0));
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         adj = block.GetAdjacent(new Vector3(1,0,0));
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         adj = block.GetAdjacent(new Vector3(-1,0,0));
-        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponent<Durable>()){ret.Add(adj);}
+        if (adj != null && adj.gameObject.activeSelf && !adj.gameObject.GetComponentInChildren<Durable>()){ret.Add(adj);}
         return ret;
     }
     IEnumerator BombRoutine(Block block, int depth)

@@ -77,7 +77,6 @@ namespace UnityEngine
         public void Move(Vector3 motion)
         {
             if (!Alive) return;
-            bool grounded = false;
             foreach (int axis in new[] { 0, 2, 1 })
             {
                 float d = motion[axis];
@@ -94,12 +93,20 @@ namespace UnityEngine
                     float limit = d > 0 ? omin[axis] - max[axis] - 0.001f : omax[axis] - min[axis] + 0.001f;
                     allowed = d > 0 ? Math.Max(0, Math.Min(allowed, limit)) : Math.Min(0, Math.Max(allowed, limit));
                 }
-                if (axis == 1 && d < 0 && allowed > d) grounded = true;
                 Vector3 delta = Vector3.zero;
                 delta[axis] = allowed;
                 transform.position += delta;
             }
-            isGrounded = grounded;
+            isGrounded = motion.y <= 0 && Touching(-0.02f);
+        }
+
+        /// <summary>Whether a non-trigger collider lies within the given distance below.</summary>
+        bool Touching(float down)
+        {
+            Bounds(out Vector3 min, out Vector3 max);
+            foreach (Collider o in PhysicsWorld.Overlap(min + new Vector3(0, down, 0), new Vector3(max.x, min.y, max.z)))
+                if (!o.isTrigger && o.transform.root != transform.root) return true;
+            return false;
         }
     }
 
