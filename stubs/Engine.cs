@@ -165,12 +165,18 @@ namespace UnityEngine
             if (go.isPrefab) return;
             var tree = new List<GameObject>();
             go.Tree(tree, false);
+            DisableAll(tree, true);
+        }
+
+        /// <summary>Stops the coroutines of the scripts in a hierarchy and, when it was active, sends OnDisable.</summary>
+        static void DisableAll(List<GameObject> tree, bool active)
+        {
             foreach (GameObject g in tree)
                 foreach (Component c in g.components.ToArray())
                     if (c is MonoBehaviour mb)
                     {
                         mb.StopAllCoroutines();
-                        if (mb.enableCalled) Disable(mb);
+                        if (mb.enableCalled && active) Disable(mb);
                     }
         }
 
@@ -196,13 +202,7 @@ namespace UnityEngine
                 bool active = go.activeInHierarchy;
                 var tree = new List<GameObject>();
                 go.Tree(tree, false);
-                foreach (GameObject g in tree)
-                    foreach (Component c in g.components.ToArray())
-                        if (c is MonoBehaviour mb)
-                        {
-                            mb.StopAllCoroutines();
-                            if (mb.enableCalled && active) Disable(mb);
-                        }
+                DisableAll(tree, active);
                 foreach (GameObject g in tree)
                     foreach (Component c in g.components.ToArray())
                         if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, Of(mb.GetType()).OnDestroy);

@@ -45,8 +45,10 @@ public class WorldTests : WorldPlay
         Save("pData.save", AllLevels);
         NewGame(Overlord.WorldType.Mountain);
         var cells = Cells();
-        Assert.Contains(cells, c => c.type == "snow");
         Assert.DoesNotContain(cells, c => c.type == "snow" && c.y < 50);
+        for (int x = 0; x < 50; x++)
+            for (int z = 0; z < 50; z++)
+                if ((int)ChunkBlocks.GetPerlinValue(x, z) >= 50) Assert.Equal("snow", Cell(x, 50, z).typeName);
         Assert.Contains(cells, c => c.type == "wood");
         Assert.DoesNotContain(cells, c => c.type == "palm wood");
     }
