@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,6 +16,8 @@ public abstract class Play
     protected string Boot()
     {
         if (Engine.Running && Engine.ActiveScene >= 0) Game.Run("quit");
+        // a new process would start with no save callbacks from earlier games
+        typeof(SaveManager).GetField("saveCommands", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new List<SaveManager.Save>());
         return Game.Boot(dir);
     }
 

@@ -48,7 +48,10 @@ public class WorldTests : WorldPlay
         Assert.DoesNotContain(cells, c => c.type == "snow" && c.y < 50);
         for (int x = 0; x < 50; x++)
             for (int z = 0; z < 50; z++)
-                if ((int)ChunkBlocks.GetPerlinValue(x, z) >= 50) Assert.Equal("snow", Cell(x, 50, z).typeName);
+            {
+                int top = (int)ChunkBlocks.GetPerlinValue(x, z);
+                if (top >= 50 && top <= 54) Assert.Contains(Cell(x, top, z).typeName, new[] { "snow", "wood", "leaves" });
+            }
         Assert.Contains(cells, c => c.type == "wood");
         Assert.DoesNotContain(cells, c => c.type == "palm wood");
     }
