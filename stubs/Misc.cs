@@ -15,7 +15,6 @@ namespace UnityEngine
         public static float frameStep = 0.05f;
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime => frameStep;
         public static float time { get; private set; }
         internal static void Advance()
         {
@@ -74,7 +73,6 @@ namespace UnityEngine
     public static class Cursor
     {
         public static CursorLockMode lockState;
-        public static bool visible = true;
     }
 
     public static class JsonUtility

@@ -66,7 +66,6 @@ namespace UnityEngine
         internal bool activeField = true;
         internal bool isPrefab;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; private set; }
         public GameObject gameObject => this;
 
@@ -180,7 +179,7 @@ namespace UnityEngine
 
         internal GameObject CloneTree(Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(true) { activeField = activeField, layer = layer, tag = tag, isPrefab = Engine.buildingPrefabs };
+            var copy = new GameObject(true) { activeField = activeField, layer = layer, isPrefab = Engine.buildingPrefabs };
             copy.name = name;
             map[this] = copy;
             foreach (Component c in components)
@@ -219,7 +218,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
@@ -260,7 +258,6 @@ namespace UnityEngine
         {
             if (coroutines != null) foreach (var c in coroutines) c.done = true;
         }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component
@@ -287,14 +284,14 @@ namespace UnityEngine
             get => parent_ == null ? localRot : parent_.rotation * localRot;
             set => localRot = parent_ == null ? value : Quaternion.Inverse(parent_.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 position
         {
             get => parent_ == null ? localPos : parent_.TransformPoint(localPos);
             set { localPos = parent_ == null ? value : parent_.InverseTransformPoint(value); Moved(); }
         }
 
-        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
 

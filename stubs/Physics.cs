@@ -7,7 +7,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public struct LayerMask
     {
@@ -119,20 +118,9 @@ namespace UnityEngine
         /// <summary>Where the physics last put a rigidbody that has a parent: it moves in world space, not with the parent.</summary>
         internal Vector3? simulated;
         public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
         public void MovePosition(Vector3 p) { transform.position = p; simulated = null; }
         public void MoveRotation(Quaternion q) => transform.rotation = q;
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * (Time.deltaTime / mass); break;
-                case ForceMode.Acceleration: velocity += force * Time.deltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
+        public void AddForce(Vector3 force) => velocity += force * (Time.deltaTime / mass);
     }
 
     public static class Physics
