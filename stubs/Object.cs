@@ -328,7 +328,7 @@ namespace UnityEngine
                 rotation = rot;
                 Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
                 localScl = new Vector3(scale.x / ps.x, scale.y / ps.y, scale.z / ps.z);
-                position = pos;
+                localPos = newParent == null ? pos : newParent.InverseTransformPoint(pos);
             }
             Moved();
             bool nowActive = gameObject.activeInHierarchy;

@@ -162,11 +162,17 @@ namespace UnityEngine
             gx1 = gy1 = gz1 = int.MinValue;
         }
 
-        public static void Add(Collider c)
+        /// <summary>The grid cells a collider's box covers now.</summary>
+        static (int, int, int, int, int, int) Cells(Collider c)
         {
             c.Bounds(out Vector3 min, out Vector3 max);
-            c.x0 = Lo(min.x); c.y0 = Lo(min.y); c.z0 = Lo(min.z);
-            c.x1 = Math.Max(c.x0, Hi(max.x)); c.y1 = Math.Max(c.y0, Hi(max.y)); c.z1 = Math.Max(c.z0, Hi(max.z));
+            int x0 = Lo(min.x), y0 = Lo(min.y), z0 = Lo(min.z);
+            return (x0, y0, z0, Math.Max(x0, Hi(max.x)), Math.Max(y0, Hi(max.y)), Math.Max(z0, Hi(max.z)));
+        }
+
+        public static void Add(Collider c)
+        {
+            (c.x0, c.y0, c.z0, c.x1, c.y1, c.z1) = Cells(c);
             gx0 = Math.Min(gx0, c.x0); gy0 = Math.Min(gy0, c.y0); gz0 = Math.Min(gz0, c.z0);
             gx1 = Math.Max(gx1, c.x1); gy1 = Math.Max(gy1, c.y1); gz1 = Math.Max(gz1, c.z1);
             for (int x = c.x0; x <= c.x1; x++)
@@ -200,9 +206,7 @@ namespace UnityEngine
             go.Collect(list, true);
             foreach (Collider c in list)
             {
-                if (!c.registered) continue;
-                c.Bounds(out Vector3 min, out Vector3 max);
-                if (Lo(min.x) == c.x0 && Lo(min.y) == c.y0 && Lo(min.z) == c.z0 && Math.Max(c.x0, Hi(max.x)) == c.x1 && Math.Max(c.y0, Hi(max.y)) == c.y1 && Math.Max(c.z0, Hi(max.z)) == c.z1) continue;
+                if (!c.registered || Cells(c) == (c.x0, c.y0, c.z0, c.x1, c.y1, c.z1)) continue;
                 Remove(c);
                 Add(c);
             }
