@@ -87,10 +87,12 @@ public static class Prefabs
 
             Bomber = Enemy("Bomber", 15, "battery");
             Bomber.AddComponent<BoxCollider>().Set("isTrigger", true).size = new Vector3(1.5f, 1.5f, 1.5f);
+            Bomber.AddComponent<BoxCollider>();
             Bomber.AddComponent<Explody>();
 
             Spiker = Enemy("Spiker", 8, "wires");
             Spiker.AddComponent<BoxCollider>().Set("isTrigger", true).size = new Vector3(1.5f, 1.5f, 1.5f);
+            Spiker.AddComponent<BoxCollider>();
             Spiker.AddComponent<TriggerDamager>().damage = 3;
 
             Worm = Enemy("Worm", 12, "qubit");

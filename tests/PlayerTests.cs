@@ -109,6 +109,16 @@ public class PlayerTests : WorldPlay
         Do("frames 1", "down mouse 0", "frames 1", "up mouse 0");
         Assert.Equal(7, enemy.GetComponent<Enemy>().getHealth());
         Assert.Equal(1, ScoreManager.GetScore());
+
+        // kinds whose trigger box alone would let the ray pass through
+        foreach (GameObject kind in new[] { Prefabs.Bomber, Prefabs.Spiker })
+        {
+            Object.Destroy(enemy);
+            enemy = Object.Instantiate(kind, new Vector3(25, -12f, 28), Quaternion.identity);
+            Do("frames 21", "down mouse 0", "frames 1", "up mouse 0");
+            Assert.Equal(kind.GetComponent<Enemy>().getHealth() - 1, enemy.GetComponent<Enemy>().getHealth());
+        }
+        Assert.Equal(3, ScoreManager.GetScore());
     }
 
     [Fact]
