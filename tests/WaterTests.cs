@@ -116,6 +116,8 @@ public class WaterTests : WorldPlay
         utility.TurnOn(panel);
         Assert.True(panel.activeSelf);
 
+        // the part-second counted so far carries over from earlier games: start on a fresh second
+        for (int i = 0, start = SaveCaptain.count; i < 21 && SaveCaptain.count == start; i++) Do("frames 1");
         int seconds = SaveCaptain.count;
         Do("frames 42");
         Assert.Equal(seconds + 2, SaveCaptain.count);
