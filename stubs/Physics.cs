@@ -72,10 +72,11 @@ namespace UnityEngine
             max = c + h;
         }
 
-        /// <summary>Moves axis by axis, stopping at non-trigger colliders.</summary>
+        /// <summary>Moves axis by axis, stopping at non-trigger colliders, once pushed out of those it overlaps.</summary>
         public void Move(Vector3 motion)
         {
             if (!Alive) return;
+            PushOut();
             foreach (int axis in new[] { 0, 2, 1 })
             {
                 float d = motion[axis];
@@ -86,7 +87,7 @@ namespace UnityEngine
                 float allowed = d;
                 foreach (Collider o in PhysicsWorld.Overlap(min + step, max + step))
                 {
-                    if (o.isTrigger || o == this || o.transform.root == transform.root) continue;
+                    if (!Solid(o)) continue;
                     o.Bounds(out Vector3 omin, out Vector3 omax);
                     if (PhysicsWorld.Overlaps(min, max, omin, omax)) continue;
                     float limit = d > 0 ? omin[axis] - max[axis] - 0.001f : omax[axis] - min[axis] + 0.001f;
@@ -104,8 +105,30 @@ namespace UnityEngine
         {
             Bounds(out Vector3 min, out Vector3 max);
             foreach (Collider o in PhysicsWorld.Overlap(min + new Vector3(0, down, 0), new Vector3(max.x, min.y, max.z)))
-                if (!o.isTrigger && o.transform.root != transform.root) return true;
+                if (Solid(o)) return true;
             return false;
+        }
+
+        /// <summary>A non-trigger collider of another object: one that the controller cannot pass.</summary>
+        bool Solid(Collider o) => !o.isTrigger && o.transform.root != transform.root;
+
+        /// <summary>Overlap recovery: out of each solid collider it overlaps, the shortest way along one axis.</summary>
+        void PushOut()
+        {
+            Bounds(out Vector3 min, out Vector3 max);
+            foreach (Collider o in PhysicsWorld.Overlap(min, max))
+            {
+                if (!Solid(o)) continue;
+                Bounds(out min, out max);
+                o.Bounds(out Vector3 omin, out Vector3 omax);
+                if (!PhysicsWorld.Overlaps(min, max, omin, omax)) continue;
+                Vector3 push = Vector3.zero;
+                float shortest = float.PositiveInfinity;
+                for (int axis = 0; axis < 3; axis++)
+                    foreach (float d in new[] { omax[axis] - min[axis] + 0.001f, omin[axis] - max[axis] - 0.001f })
+                        if (Math.Abs(d) < shortest) { shortest = Math.Abs(d); push = Vector3.zero; push[axis] = d; }
+                transform.position += push;
+            }
         }
     }
 

@@ -173,10 +173,16 @@ public class ProgressTests : WorldPlay
         Do("axis 1 Vertical", "frames 8", "axis 0 Vertical");
         Assert.Equal(1, PlayerInventory.Quantity("gold"));
         Assert.Equal("deleted", Overlord.instance.dropData.items[0]);
+        float resting = All<DroppedItem>().Single().transform.position.y;
 
         Do("quit");
         Continue();
-        Assert.Equal("metal", Assert.Single(All<DroppedItem>()).item);
+        DroppedItem metal = Assert.Single(All<DroppedItem>());
+        Assert.Equal("metal", metal.item);
+        Assert.Equal(resting, metal.transform.position.y, 0.01f);
+        Teleport(new Vector3(22, -13.05f, 20));
+        Do("axis 1 Vertical", "frames 8", "axis 0 Vertical");
+        Assert.Equal(1, PlayerInventory.Quantity("metal"));
     }
 
     [Fact]
