@@ -42,9 +42,9 @@ public class Extracter : MonoBehaviour
         indicatorPosition = indicator.transform.position;
         indicatorY = indicator.transform.localScale.y;
 
-        // Coordinates are joined without separators, so positions such as (1,23,4) and (12,3,4)
-        // share one key and one file.
-        keyCode = "EXTR_" + ((int)transform.position.x) + ((int)transform.position.y) + ((int)transform.position.z);
+        // Coordinates are joined with separators, so positions such as (1,23,4) and (12,3,4)
+        // keep keys and files of their own.
+        keyCode = "EXTR_" + ((int)transform.position.x) + "_" + ((int)transform.position.y) + "_" + ((int)transform.position.z);
         System.IO.Directory.CreateDirectory(Overlord.saveDirectory + "/Extracters");
         Load();
         UpdateDisp();

@@ -35,9 +35,9 @@ public class ResourceUser : MonoBehaviour
     void Start()
     {
         savePath = Overlord.saveDirectory + "/ResourceUsers";
-        // The key joins integer coordinates without separators, so two positions can produce the
-        // same file name.
-        keyCode = "RES_USE" + ((int)transform.position.x) + ((int)transform.position.y) + ((int)transform.position.z);
+        // The key joins integer coordinates with separators, so each position has a file name of
+        // its own.
+        keyCode = "RES_USE" + ((int)transform.position.x) + "_" + ((int)transform.position.y) + "_" + ((int)transform.position.z);
         System.IO.Directory.CreateDirectory(savePath);
         savePath = savePath + "/" + keyCode;
         Load();

@@ -110,6 +110,16 @@ public class ProgressTests : WorldPlay
         Cell(25, 37, 27).Mine();
         Do("frames 1");
         Assert.False(File.Exists(file));
+
+        // (1, -2, 34) and (1, -23, 4) join to the same digits
+        Cell(1, 48, 34).Place("extracter");
+        Cell(1, 27, 4).Place("extracter");
+        Do("frames 1");
+        Cell(1, 48, 34).GetComponentInChildren<Extracter>().itemGenerating = "wood";
+        Do("quit");
+        Continue();
+        Assert.Equal("wood", Cell(1, 48, 34).GetComponentInChildren<Extracter>().itemGenerating);
+        Assert.Equal("empty", Cell(1, 27, 4).GetComponentInChildren<Extracter>().itemGenerating);
     }
 
     [Fact]
@@ -135,6 +145,17 @@ public class ProgressTests : WorldPlay
         plant = Cell(25, 37, 27).GetComponentInChildren<ResourceUser>();
         Assert.True(plant.transform.GetChild(2).gameObject.activeSelf);
         Assert.False(plant.transform.GetChild(3).gameObject.activeSelf);
+
+        // (1, -2, 34) and (1, -23, 4) join to the same digits
+        Cell(1, 48, 34).Place("biofuel plant");
+        Cell(1, 27, 4).Place("biofuel plant");
+        Give("wood");
+        Do("down 1", "frames 1", "up 1");
+        Cell(1, 48, 34).GetComponentInChildren<ResourceUser>().AddTo();
+        Do("quit");
+        Continue();
+        Assert.True(Cell(1, 48, 34).GetComponentInChildren<ResourceUser>().transform.GetChild(1).gameObject.activeSelf);
+        Assert.False(Cell(1, 27, 4).GetComponentInChildren<ResourceUser>().transform.GetChild(1).gameObject.activeSelf);
     }
 
     [Fact]
