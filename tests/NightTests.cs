@@ -45,6 +45,9 @@ public class NightTests : WorldPlay
     {
         NewGame();
         Arena();
+        // walled in and roofed, the player is out of every enemy's sight, so none moves
+        for (int x = 24; x <= 26; x++) for (int z = 24; z <= 26; z++) for (int y = 37; y <= 39; y++)
+            if (x != 25 || z != 25 || y == 39) Cell(x, y, z).Place("stone");
         EnemySpawner spawner = Find<EnemySpawner>();
         spawner.spawnRate = 0.2f;
         Do("frames 20");
@@ -58,7 +61,9 @@ public class NightTests : WorldPlay
         Do("frames 100");
         Assert.Contains(All<Enemy>(), e => e.name != "Crawler");
         spawner.spawnRate = 1000;
-        enemies = All<Enemy>();
+        // those outside the arena first: loading builds the arena's cells before the saved edits clear
+        // them, and pushes the enemies standing there out of the blocks
+        enemies = All<Enemy>().OrderBy(e => Mathf.Abs(e.transform.position.x - 25) <= 6 && Mathf.Abs(e.transform.position.z - 25) <= 6 ? 1 : 0).ToArray();
         enemies[0].Damage(100);
         enemies[1].Damage(3);
         float hurt = enemies[1].getHealth();
