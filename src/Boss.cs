@@ -26,7 +26,10 @@ public class Boss : MonoBehaviour
             BossHealthBar.instance.SetActive(false);
         }
 
-        // Runs on any destroy of this object, including scene unload, not only when the boss dies.
-        BossBeater.BeatBoss(bossNumber);
+        // Runs on any destroy of this object, including scene unload, so only a boss whose health
+        // ran out is beaten.
+        if (enemy.getHealth() <= 0) {
+            BossBeater.BeatBoss(bossNumber);
+        }
     }
 }

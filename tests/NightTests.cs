@@ -191,6 +191,10 @@ public class NightTests : WorldPlay
         boss.GetComponent<Enemy>().Damage(50);
         Do("frames 2");
         Assert.Equal(500, Find<BossHealthBar>().GetComponent<RectTransform>().sizeDelta.x, 1);
+
+        // quitting while it lives does not beat it
+        Do("quit");
+        Assert.Equal(0, PersistentData.SceneToPlay);
     }
 
     [Fact]
