@@ -136,10 +136,10 @@ public class Overlord : MonoBehaviour
     /// <returns>the full Skybox rotation</returns>
     public static Vector3 GetRawTimeVector(){return instance.sun.transform.rotation.eulerAngles;}
     /// <summary>
-    /// Set the rotation fo the skybox
+    /// Set the rotation fo the skybox, and day or night with it, so a loaded night is not started again
     /// </summary>
     /// <param name="timeTo">the full rotation the sunlight should move to</param>
-    public static void SetRawTime(Vector3 timeTo){instance.sun.transform.rotation=Quaternion.Euler(timeTo);}
+    public static void SetRawTime(Vector3 timeTo){instance.sun.transform.rotation=Quaternion.Euler(timeTo);instance.isNight=instance.wasNight=GetRawTime()>180f;}
     /// <summary>
     /// spawns a ball of an item
     /// </summary>
@@ -220,9 +220,9 @@ public class Overlord : MonoBehaviour
     }
     void OnNightStart()
     {
-        // Each night shifts 30 s from day to night until day reaches the minimum, e.g. 300/100
-        // becomes 270/130.
-        if (secondsPerDay > minSecondsPerDay)
+        // Each night shifts 30 s from day to night while day stays at or above the minimum, e.g.
+        // 300/100 becomes 270/130.
+        if (secondsPerDay - 30 >= minSecondsPerDay)
         {
             secondsPerDay -= 30;
             secondsPerNight += 30;

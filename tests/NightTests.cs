@@ -38,6 +38,13 @@ public class NightTests : WorldPlay
         Do("quit");
         Continue();
         Assert.Equal((1, 2, 240f, 160f), (Overlord.difficulty, Overlord.nightCount, Overlord.instance.secondsPerDay, Overlord.instance.secondsPerNight));
+
+        // a game saved at night goes on with the night it counted
+        Dusk();
+        Do("quit");
+        Continue();
+        Assert.True(Overlord.IsNight());
+        Assert.Equal((2, 3, 210f, 190f), (Overlord.difficulty, Overlord.nightCount, Overlord.instance.secondsPerDay, Overlord.instance.secondsPerNight));
     }
 
     [Fact]
