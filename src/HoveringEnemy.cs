@@ -29,10 +29,10 @@ public class HoveringEnemy : Enemy
         if (CanSeeTarget(transform))
         {
             Vector3 dir = Enemy.target.transform.position - transform.position;
-            // Normalising only when farther than speed gives 1 unit per second there, but the full
-            // distance per second when closer.
+            // Farther than speed it moves speed units per second, and closer the full distance per
+            // second, easing in.
             if (dir.magnitude > speed) {
-                dir.Normalize();
+                dir = dir.normalized * speed;
             }
             body.Move(dir * Time.deltaTime);
         }

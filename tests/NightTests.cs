@@ -144,7 +144,10 @@ public class NightTests : WorldPlay
         Dusk();
         HoveringEnemy hover = Spawn(Prefabs.Hoverer, 22, -8, 29).GetComponent<HoveringEnemy>();
         Turret aim = Spawn(Prefabs.Gunner, 28, -12, 29).GetComponentInChildren<Turret>();
-        Do("frames 60");
+        // from afar it closes in at its speed
+        Do("frames 4");
+        Assert.True(new Vector2(hover.transform.position.x - 22, hover.transform.position.z - 29).magnitude > 0.5f);
+        Do("frames 56");
         Assert.InRange(hover.transform.position.y, -12.5f, -9.5f);
         Assert.InRange(hover.transform.position.z, 25f, 28f);
         Assert.True(Vector3.Angle(aim.transform.forward, ThePlayer.transform.position - aim.transform.position) < 5);
