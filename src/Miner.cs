@@ -109,7 +109,7 @@ public class Miner : MonoBehaviour
                 equippedValue = inventory.GetItemCount() - 1;
             }
             // Number keys are applied after the wrap check, so a key past the last stack is
-            // wrapped to 0 only on the next frame.
+            // wrapped to 0 below them.
             if (Input.GetKeyDown("1"))
             {
                 equippedValue = 0;
@@ -146,12 +146,16 @@ public class Miner : MonoBehaviour
             {
                 equippedValue = 8;
             }
+            if (equippedValue >= inventory.GetItemCount())
+            {
+                equippedValue = 0;
+            }
             equippedItem = inventory.GetItem((int)equippedValue);
         }
 
         RaycastHit inter;
         // Shows the Interactable message of a block under the crosshair, and clears the text when
-        // the ray hits nothing.
+        // the ray hits anything else or nothing.
         if (Physics.Raycast(transform.position, transform.forward, out inter, 10f, buildLayers, QueryTriggerInteraction.Ignore))
         {
             Block b = inter.transform.gameObject.GetComponentInParent<Block>();
@@ -168,6 +172,10 @@ public class Miner : MonoBehaviour
                 {
                     interactableText.text = "";
                 }
+            }
+            else
+            {
+                interactableText.text = "";
             }
         }
         else

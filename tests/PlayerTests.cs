@@ -167,6 +167,9 @@ public class PlayerTests : WorldPlay
         Assert.Equal("wood", Miner.GetEquippedItemName());
         Do("down 3", "frames 1", "up 3");
         Assert.Equal("dirt", Miner.GetEquippedItemName());
+        // a key past the last stack wraps to the first in the same frame
+        Do("down 9", "frames 1", "up 9");
+        Assert.Equal("wood", Miner.GetEquippedItemName());
     }
 
     [Fact]
