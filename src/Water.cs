@@ -13,6 +13,7 @@ public class Water : MonoBehaviour
     [SerializeField] float density;
 
     private FirstPersonMovement person;
+    private HashSet<ChasingEnemy> enemies = new HashSet<ChasingEnemy>();
 
     
     //water has a volume, this gets divvy'd up between the water sprites with index 0 being the pitiful trickle 
@@ -46,9 +47,10 @@ public class Water : MonoBehaviour
 
     private void OnTriggerStay(Collider coll)
     {
-        person = coll.gameObject.GetComponent<FirstPersonMovement>();
-        if (person != null)
+        FirstPersonMovement mover = coll.gameObject.GetComponent<FirstPersonMovement>();
+        if (mover != null)
         {
+            person = mover;
             person.inWater = true;
         }
 
@@ -67,26 +69,28 @@ public class Water : MonoBehaviour
         if (enemy != null)
         {
             enemy.inWater = true;
+            enemies.Add(enemy);
         }
     }
 
     private void OnTriggerExit(Collider coll)
     {
-        person = coll.gameObject.GetComponent<FirstPersonMovement>();
-        if (person != null)
+        FirstPersonMovement mover = coll.gameObject.GetComponent<FirstPersonMovement>();
+        if (mover != null)
         {
-            person.inWater = false;
+            mover.inWater = false;
         }
 
         ChasingEnemy enemy = coll.gameObject.GetComponent<ChasingEnemy>();
         if (enemy != null)
         {
             enemy.inWater = false;
+            enemies.Remove(enemy);
         }
     }
 
     /// <summary>
-    /// Only the last person seen is cleared, so in-water flags are not reset when the block goes.
+    /// Clears the in-water flags of the last person seen and the enemies still inside when the block goes.
     /// </summary>
     private void OnDisable()
     {
@@ -94,6 +98,14 @@ public class Water : MonoBehaviour
         {
             person.inWater = false;
         }
+        foreach (ChasingEnemy enemy in enemies)
+        {
+            if (enemy != null)
+            {
+                enemy.inWater = false;
+            }
+        }
+        enemies.Clear();
     }
 
 

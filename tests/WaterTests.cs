@@ -87,6 +87,16 @@ public class WaterTests : WorldPlay
         ball.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.3f);
         Do("frames 5");
         Assert.True(body.velocity.y > 0);
+
+        // shared with the ball and a crawler, water that goes clears both flags
+        ChasingEnemy crawler = Object.Instantiate(Prefabs.Crawler, new Vector3(25, -13.05f, 24), Quaternion.identity).GetComponent<ChasingEnemy>();
+        Teleport(new Vector3(25, -13.05f, 25));
+        Do("frames 3");
+        Assert.True(swimmer.inWater && crawler.inWater);
+        Cell(25, 37, 25).Mine();
+        Cell(25, 37, 24).Mine();
+        Do("frames 1");
+        Assert.False(swimmer.inWater || crawler.inWater);
     }
 
     [Fact]
