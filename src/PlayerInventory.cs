@@ -221,9 +221,9 @@ public class PlayerInventory : MonoBehaviour
         {
             offset = 0;
         }
-        // Pages are taken as 12 stacks long. With 20 stacks, moving to page 2 gives 24 > 20 and
-        // steps back to page 1.
-        if(offset*12 > inventory.ItemCount())
+        // Pages are taken as 12 stacks long. With 24 stacks, moving to page 2 gives 24 >= 24 and
+        // steps back to page 1; the first page stays even when empty.
+        if(offset > 0 && offset*12 >= inventory.ItemCount())
         {
             offset--;
         }
