@@ -97,19 +97,7 @@ public class Miner : MonoBehaviour
         }
         else
         {
-            // Scrolling wraps at both ends: with 3 stacks, a value reaching 3.0 becomes 0 and a
-            // value below 0 becomes 2.
             equippedValue += Input.GetAxisRaw("Mouse ScrollWheel") * scrollSpeed;
-            if (equippedValue >= inventory.GetItemCount())
-            {
-                equippedValue =  0;
-            }
-            if (equippedValue < 0)
-            {
-                equippedValue = inventory.GetItemCount() - 1;
-            }
-            // Number keys are applied after the wrap check, so a key past the last stack is
-            // wrapped to 0 below them.
             if (Input.GetKeyDown("1"))
             {
                 equippedValue = 0;
@@ -146,9 +134,15 @@ public class Miner : MonoBehaviour
             {
                 equippedValue = 8;
             }
+            // Scrolling and number keys wrap at both ends: with 3 stacks, a value reaching 3.0 or
+            // key 9 becomes 0 and a value below 0 becomes 2.
             if (equippedValue >= inventory.GetItemCount())
             {
-                equippedValue = 0;
+                equippedValue =  0;
+            }
+            if (equippedValue < 0)
+            {
+                equippedValue = inventory.GetItemCount() - 1;
             }
             equippedItem = inventory.GetItem((int)equippedValue);
         }
