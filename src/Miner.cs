@@ -232,7 +232,7 @@ public class Miner : MonoBehaviour
                         timeSinceLastAttack = 0;
                         // Placing uses a fixed 0.25 s base, cut 5% per mining upgrade; two
                         // upgrades give 0.25 × 0.9025 ≈ 0.226 s.
-                        cooldown = (float)0.25 * Mathf.Pow(0.95f, (float)UpgradeManager.GetUpgradeAmount("mining"));
+                        cooldown = 0.25f * Mathf.Pow(0.95f, UpgradeManager.GetUpgradeAmount("mining"));
                         UpdateCrosshair();
                     }
 
@@ -270,7 +270,7 @@ public class Miner : MonoBehaviour
         if (timeSinceLastAttack > cooldown)
         {
             timeSinceLastAttack = 0;
-            cooldown = weaponStats.z * Mathf.Pow(0.95f, (float)UpgradeManager.GetUpgradeAmount("mining"));
+            cooldown = weaponStats.z * Mathf.Pow(0.95f, UpgradeManager.GetUpgradeAmount("mining"));
             equippedObjectViewer.GetComponent<HeldObject>().Attack();
 
             RaycastHit hit;
