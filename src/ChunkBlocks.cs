@@ -59,7 +59,7 @@ public class ChunkBlocks : MonoBehaviour
                     // Converts to a height counted upward from the world bottom, since chunk y
                     // counts downward. Example: with 10 chunk layers, chunk y 9 and local y 0
                     // gives 0 + (10 - 9) * 5 = 5.
-                    int pureYlevel = (y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * 5)); ;
+                    int pureYlevel = (y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * 5));
                     if (Overlord.type == Overlord.WorldType.Countryside)
                     {
                         CountrysideWorldGen(b, pureYlevel, usableHeight, height, cavePerlin);

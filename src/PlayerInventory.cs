@@ -260,7 +260,6 @@ public class PlayerInventory : MonoBehaviour
         {
             return;
         }
-        GetItem(clickedItemIndex);
         // The copy is removed only when the grid accepts it; the selection is cleared either way.
         if (CraftingManager.AddItemToCrafting(inventory.GetItem(clickedItemIndex)))
         {

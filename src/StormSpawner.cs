@@ -30,7 +30,7 @@ public class StormSpawner : MonoBehaviour
             Vector3 randomStart = new Vector3(Random.Range(0f, worldScale), 50, Random.Range(0f, worldScale));
 
             Vector3 randomDir = new Vector3(Random.Range(-2f, worldScale + 2), -50f, Random.Range(-2f, worldScale + 2));
-            GameObject thing = Instantiate(thingies[0], randomStart, Quaternion.LookRotation((randomDir - randomStart).normalized));
+            Instantiate(thingies[0], randomStart, Quaternion.LookRotation((randomDir - randomStart).normalized));
         }
     }
 }
