@@ -141,7 +141,7 @@ public class Spawner : MonoBehaviour
         }
 
         TreeSpawner.world = this;
-        TreeSpawner.Do();
+        TreeSpawner.Spawn();
 
         // Trees are stamped first and saved edits applied last, so player changes win over
         // generated structures.

@@ -18,7 +18,7 @@ public class TreeSpawner : MonoBehaviour
         treeProfiles = TheTreeProfiles;
     }
 
-    public static void Do()
+    public static void Spawn()
     {
         // Profiles are indexed by the WorldType enum value, so their inspector order must match
         // it.
