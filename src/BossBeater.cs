@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 public class BossBeater : MonoBehaviour
 {
-    public static TextWriter w;
+    public static TextWriter writer;
     public TextWriter globalWriter;
 
     static bool waiting;
@@ -13,7 +13,7 @@ public class BossBeater : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        w = globalWriter;
+        writer = globalWriter;
         waiting = false;
     }
 
@@ -22,8 +22,8 @@ public class BossBeater : MonoBehaviour
     /// but still start the wait.
     /// </summary>
     public static void BeatBoss(int num) {
-        // Static access through w means a BossBeater must have run Start in this scene first.
-        w.SetTarget("I'm receiving some new data, come back to the ship quickly");
+        // Static access through writer means a BossBeater must have run Start in this scene first.
+        writer.SetTarget("I'm receiving some new data, come back to the ship quickly");
         switch (num) {
             case 1:
                 PersistentData.SceneToPlay = 5;
@@ -44,7 +44,7 @@ public class BossBeater : MonoBehaviour
     {
         // Quits three seconds after the writer finishes the message, not three seconds after the
         // boss dies.
-        if (waiting && w.TimeSinceFinished() > 3) {
+        if (waiting && writer.TimeSinceFinished() > 3) {
             quit.Invoke();
         }
     }

@@ -7,7 +7,7 @@ public class BossHealthBar : MonoBehaviour
     public static GameObject instance;
     [SerializeField] GameObject linked;
 
-    RectTransform T;
+    RectTransform rectTransform;
 
     private void Awake()
     {
@@ -15,7 +15,7 @@ public class BossHealthBar : MonoBehaviour
         // Starts hidden until a Boss shows it; instance is set first so it can still be reached
         // while inactive.
         gameObject.SetActive(false);
-        T = GetComponent<RectTransform>();
+        rectTransform = GetComponent<RectTransform>();
     }
 
     // Update is called once per frame
@@ -26,7 +26,7 @@ public class BossHealthBar : MonoBehaviour
             return;
         }
         // Full health gives a width of 1000; for example 25 of 100 gives 250.
-        T.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1000 * currentHealth / maxHealth);
+        rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, 1000 * currentHealth / maxHealth);
     }
 
     private void OnEnable()

@@ -14,9 +14,9 @@ public class CutsceneLoader : MonoBehaviour
             SceneManager.LoadScene(4);
         } else if (PersistentData.SceneToPlay != 0) {
             //another winning scene
-            int temp = PersistentData.SceneToPlay;
+            int scene = PersistentData.SceneToPlay;
             PersistentData.SceneToPlay = 0;
-            SceneManager.LoadScene(temp);
+            SceneManager.LoadScene(scene);
         } else
         {
             SceneManager.LoadScene(3);

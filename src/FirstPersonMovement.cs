@@ -29,9 +29,9 @@ public class FirstPersonMovement : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float f = active ? Input.GetAxisRaw("Horizontal") * speed * Time.deltaTime : 0;
-        float b = active ? Input.GetAxisRaw("Vertical") * speed * Time.deltaTime : 0;
-        controller.Move(transform.TransformDirection(f, Vvelocity * Time.deltaTime, b));
+        float sideways = active ? Input.GetAxisRaw("Horizontal") * speed * Time.deltaTime : 0;
+        float forward = active ? Input.GetAxisRaw("Vertical") * speed * Time.deltaTime : 0;
+        controller.Move(transform.TransformDirection(sideways, Vvelocity * Time.deltaTime, forward));
         if(controller.isGrounded)
         {
             if(inAir)

@@ -87,11 +87,11 @@ public class UpgradeManager : MonoBehaviour
     }
     public static int GetUpgradeAmount(string name)
     {
-        int name_exists = UpgradesBoughtNames.IndexOf(name);
-        if (name_exists == -1)
+        int index = UpgradesBoughtNames.IndexOf(name);
+        if (index == -1)
         {
             return 0;
         }
-        return UpgradesBoughtCount[name_exists];
+        return UpgradesBoughtCount[index];
     }
 }
