@@ -151,27 +151,27 @@ public class Chunk : MonoBehaviour
     /// </summary>
     public void ApplyChange(Vector3 position, string[] code)
     {
-        Vector3 chunkSpaces = new Vector3((int)(position.x / 5), -1 * ((int)(position.y / 5)), ((int)(position.z / 5)));
-        position.x %= 5;
-        position.y %= 5;
-        position.z %= 5;
+        Vector3 chunkSpaces = new Vector3((int)(position.x / Spawner.width), -1 * ((int)(position.y / Spawner.height)), ((int)(position.z / Spawner.length)));
+        position.x %= Spawner.width;
+        position.y %= Spawner.height;
+        position.z %= Spawner.length;
 
         if (position.x < 0)
         {
             chunkSpaces.x -= 1;
-            position.x += 5;
+            position.x += Spawner.width;
         }
 
         if (position.y < 0)
         {
             chunkSpaces.y += 1;
-            position.y += 5;
+            position.y += Spawner.height;
         }
 
         if (position.z < 0)
         {
             chunkSpaces.z -= 1;
-            position.z += 5;
+            position.z += Spawner.length;
         }
 
 
@@ -228,7 +228,7 @@ public class Chunk : MonoBehaviour
         savepath = Overlord.saveDirectory + "/worldSaves/";
         Directory.CreateDirectory(savepath);
         savepath = savepath + identifier + ".savedata";
-        Init(5, 5, 5);
+        Init(Spawner.width, Spawner.height, Spawner.length);
         // In overwrite mode any existing save is replaced by an empty log before terrain is
         // spawned.
         if (!File.Exists(savepath)|| Overlord.OverwriteMode)

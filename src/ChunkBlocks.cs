@@ -36,9 +36,9 @@ public class ChunkBlocks : MonoBehaviour
             {
                 // Noise is sampled at world cell coordinates so terrain is continuous across chunk
                 // borders.
-                float height = GetPerlinValue(x + chunk.GetLocation().x * 5, z + chunk.GetLocation().z * 5);
+                float height = GetPerlinValue(x + chunk.GetLocation().x * Spawner.width, z + chunk.GetLocation().z * Spawner.length);
 
-                float cavePerlin = GetCavePerlin(x + chunk.GetLocation().x * 5, z + chunk.GetLocation().z * 5);
+                float cavePerlin = GetCavePerlin(x + chunk.GetLocation().x * Spawner.width, z + chunk.GetLocation().z * Spawner.length);
 
 
 
@@ -59,7 +59,7 @@ public class ChunkBlocks : MonoBehaviour
                     // Converts to a height counted upward from the world bottom, since chunk y
                     // counts downward. Example: with 10 chunk layers, chunk y 9 and local y 0
                     // gives 0 + (10 - 9) * 5 = 5.
-                    int pureYlevel = (y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * 5));
+                    int pureYlevel = (y + (int)((Spawner.instance.chunksY - chunk.GetLocation().y) * Spawner.height));
                     if (Overlord.type == Overlord.WorldType.Countryside)
                     {
                         CountrysideWorldGen(b, pureYlevel, usableHeight, height, cavePerlin);

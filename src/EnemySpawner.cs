@@ -42,14 +42,14 @@ public class EnemySpawner : MonoBehaviour
     // Spawns the enemy at a random location
     void Spawn()
     {
-        float x = Random.Range(0, Spawner.instance.chunksX * 5);
-        float z = Random.Range(0, Spawner.instance.chunksZ * 5);
+        float x = Random.Range(0, Spawner.instance.chunksX * Spawner.width);
+        float z = Random.Range(0, Spawner.instance.chunksZ * Spawner.length);
         // Higher difficulty unlocks more entries in the set, e.g. difficulty 1 allows the first
         // two.
         int type = Random.Range(0, Mathf.Min(Overlord.difficulty + 1, sets[(int)Overlord.type].enemies.Length));
 
         // Spawn height is 2 above the terrain surface, shifted by chunk depth.
-        float height = (int)ChunkBlocks.GetPerlinValue(x, z) - (Spawner.instance.chunksY * 5) + 2;
+        float height = (int)ChunkBlocks.GetPerlinValue(x, z) - (Spawner.instance.chunksY * Spawner.height) + 2;
         Vector3 pos = new Vector3(x, height, z);
         // Skips spawning in place of moving when the capsule-sized box overlaps anything.
         if (!Physics.CheckBox(pos, new Vector3(0.4f, 0.9f, 0.4f)))

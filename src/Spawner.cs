@@ -72,14 +72,14 @@ public class Spawner : MonoBehaviour
     {
         // Takes a height counted upward and flips it to a chunk layer counted downward. Remainders
         // are only correct for non-negative coordinates.
-        Chunk c = GetChunk(x / 5, chunksY - y / 5, z / 5);
+        Chunk c = GetChunk(x / width, chunksY - y / height, z / length);
         if (c == null)
         {
             return null;
         }
-        int mx = x % 5;
-        int my = y % 5;
-        int mz = z % 5;
+        int mx = x % width;
+        int my = y % height;
+        int mz = z % length;
         return c.GetBlock(mx, my, mz);
     }
 

@@ -25,9 +25,9 @@ public class TreeSpawner : MonoBehaviour
         TreeProfile currentProfile = treeProfiles[(int)Overlord.type];
         spacing = currentProfile.spacing;
         // A 2-cell margin at the edges and random steps of 2 or 3 keep stamped structures apart.
-        for (int x = 2; x < world.chunksX * 5 - 2; x += Random.Range(2, 4))
+        for (int x = 2; x < world.chunksX * Spawner.width - 2; x += Random.Range(2, 4))
         {
-            for (int z = 2; z < world.chunksZ * 5 - 2; z += Random.Range(2, 4))
+            for (int z = 2; z < world.chunksZ * Spawner.length - 2; z += Random.Range(2, 4))
             {
                 // Recomputes the surface height from the same noise, so there is no need to scan
                 // for the top cell.
