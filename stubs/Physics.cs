@@ -72,11 +72,11 @@ namespace UnityEngine
             max = c + h;
         }
 
-        /// <summary>Moves axis by axis, stopping at non-trigger colliders, once pushed out of those it overlaps.</summary>
+        /// <summary>Moves axis by axis, stopping at non-trigger colliders, once pushed out of those it overlaps; a zero move pushes nothing.</summary>
         public void Move(Vector3 motion)
         {
             if (!Alive) return;
-            PushOut();
+            if (motion != Vector3.zero) PushOut();
             foreach (int axis in new[] { 0, 2, 1 })
             {
                 float d = motion[axis];

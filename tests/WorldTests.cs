@@ -71,7 +71,12 @@ public class WorldTests : WorldPlay
     public void ContinueRebuildsTheSavedWorldWithItsEditsThePlayerAndTheSun()
     {
         NewGame();
-        Do("axis 1 Horizontal", "frames 4", "axis 0 Horizontal", "frames 20");
+        // the player stands in two cells that it mined, solid in the generated world
+        int h = Enumerable.Range(1, 40).First(y => Enumerable.Range(y - 1, 3).All(k => Cell(25, k, 25).gameObject.activeSelf && !Cell(25, k, 25).typeName.StartsWith("water")));
+        Cell(25, h, 25).Mine();
+        Cell(25, h + 1, 25).Mine();
+        Teleport(new Vector3(25, h - 50.05f, 25));
+        Do("frames 20");
         int seed = Spawner.seed;
         Block mined = Cell(10, 20, 10), placed = Cell(40, 54, 40);
         mined.Mine();
@@ -85,7 +90,7 @@ public class WorldTests : WorldPlay
         Assert.True(Cell(40, 54, 40).gameObject.activeSelf);
         Assert.Equal("planks", Cell(40, 54, 40).typeName);
         Assert.Equal(90, Cell(40, 54, 40).transform.eulerAngles.y, 1);
-        Assert.True((ThePlayer.transform.position - where).magnitude < 0.2f);
+        Assert.True((ThePlayer.transform.position - where).magnitude < 0.01f);
         Assert.True((Overlord.GetRawTimeVector() - sun).magnitude < 1);
     }
 }
