@@ -68,9 +68,7 @@ public class NightTests : WorldPlay
         Do("frames 100");
         Assert.Contains(All<Enemy>(), e => e.name != "Crawler");
         spawner.spawnRate = 1000;
-        // those outside the arena first: loading builds the arena's cells before the saved edits clear
-        // them, and pushes the enemies standing there out of the blocks
-        enemies = All<Enemy>().OrderBy(e => Mathf.Abs(e.transform.position.x - 25) <= 6 && Mathf.Abs(e.transform.position.z - 25) <= 6 ? 1 : 0).ToArray();
+        enemies = All<Enemy>();
         enemies[0].Damage(100);
         enemies[1].Damage(3);
         float hurt = enemies[1].getHealth();
