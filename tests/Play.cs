@@ -82,6 +82,15 @@ public abstract class WorldPlay : Play
         Do("frames 2");
     }
 
+    /// <summary>Stone walls round the given cells, from height 37 up to top.</summary>
+    protected static void Walls(int top, params (int x, int z)[] cells)
+    {
+        foreach (var (x, z) in cells)
+            foreach (var (dx, dz) in new[] { (1, 0), (-1, 0), (0, 1), (0, -1) })
+                if (!cells.Contains((x + dx, z + dz)))
+                    for (int y = 37; y <= top; y++) Cell(x + dx, y, z + dz).Place("stone");
+    }
+
     protected static void Teleport(Vector3 position)
     {
         ThePlayer.transform.position = position;

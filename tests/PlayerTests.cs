@@ -51,15 +51,9 @@ public class PlayerTests : WorldPlay
         Assert.Contains("Health: Health: " + ThePlayer.GetHealth(), screen);
 
         ThePlayer.Heal(100);
-        // stone on its four sides leaves the water nowhere to flow, so it lies still
-        for (int y = 37; y <= 40; y++)
-        {
-            Cell(25, y, 25).Place("water4");
-            Cell(24, y, 25).Place("stone");
-            Cell(26, y, 25).Place("stone");
-            Cell(25, y, 24).Place("stone");
-            Cell(25, y, 26).Place("stone");
-        }
+        // walled in, the water has nowhere to flow, so it lies still
+        Walls(40, (25, 25));
+        for (int y = 37; y <= 40; y++) Cell(25, y, 25).Place("water4");
         Teleport(new Vector3(25, 0f, 25));
         FirstPersonMovement movement = ThePlayer.GetComponent<FirstPersonMovement>();
         for (int i = 0; i < 40 && !movement.inWater; i++) Do("frames 1");

@@ -7,15 +7,6 @@ public class WaterTests : WorldPlay
 {
     static Water WaterAt(int x, int y, int z) => Cell(x, y, z).GetComponentInChildren<Water>();
 
-    /// <summary>Stone walls round the given cells at height 37.</summary>
-    static void Walls(params (int x, int z)[] cells)
-    {
-        foreach (var (x, z) in cells)
-            foreach (var (dx, dz) in new[] { (1, 0), (-1, 0), (0, 1), (0, -1) })
-                if (!cells.Contains((x + dx, z + dz)))
-                    for (int y = 37; y <= 38; y++) Cell(x + dx, y, z + dz).Place("stone");
-    }
-
     static void Wait(int frames = 40) => Do("frames " + frames);
 
     [Fact]
@@ -23,7 +14,7 @@ public class WaterTests : WorldPlay
     {
         NewGame();
         Arena();
-        Walls((28, 28));
+        Walls(38, (28, 28));
         Cell(28, 37, 28).Place("water4");
         Wait();
         Assert.False(WaterAt(28, 37, 28).isExposed);
@@ -43,7 +34,7 @@ public class WaterTests : WorldPlay
     {
         NewGame();
         Arena();
-        Walls((21, 21));
+        Walls(38, (21, 21));
         Cell(21, 39, 21).Place("water3");
         Wait();
         Assert.False(Cell(21, 39, 21).gameObject.activeSelf);
@@ -53,7 +44,7 @@ public class WaterTests : WorldPlay
         Wait();
         Assert.Equal(("water4", "water2"), (Cell(21, 37, 21).typeName, Cell(21, 38, 21).typeName));
 
-        Walls((24, 23), (25, 23));
+        Walls(38, (24, 23), (25, 23));
         Cell(24, 37, 23).Place("water4");
         Wait();
         Assert.Equal(("water2", "water2"), (Cell(24, 37, 23).typeName, Cell(25, 37, 23).typeName));
@@ -70,7 +61,7 @@ public class WaterTests : WorldPlay
     {
         NewGame();
         Arena();
-        Walls((25, 25));
+        Walls(38, (25, 25));
         Cell(25, 37, 25).Place("water4");
         FirstPersonMovement swimmer = ThePlayer.GetComponent<FirstPersonMovement>();
         Do("frames 3");
