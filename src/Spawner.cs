@@ -131,7 +131,7 @@ public class Spawner : MonoBehaviour
                     //loading screen
                     if (loadingText != null)
                     {
-                        loadingText.text = "Loading . . . " + ((int)(100f * (x * chunksY * chunksZ + z*chunksY + y) / (chunksX * chunksY * chunksZ))).ToString() + "%\n" + ((x * chunksY * chunksZ + z*chunksY + y)).ToString() + " chunks loaded out of " + world.Length.ToString();
+                        loadingText.text = "Loading . . . " + ((int)(100f * (x * chunksY * chunksZ + z*chunksY + y) / world.Length)).ToString() + "%\n" + ((x * chunksY * chunksZ + z*chunksY + y)).ToString() + " chunks loaded out of " + world.Length.ToString();
                     }
                 }
 
